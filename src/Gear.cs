@@ -1,0 +1,20 @@
+using UnityEngine;
+
+public class Gear : MonoBehaviour {
+
+    public GameObject tower;
+    public Quaternion towerRot;
+    public float velocity = 1.0f;
+
+    void Start() {
+        tower = FindObjectOfType<MainBlock>().gameObject;
+        towerRot = tower.transform.rotation;
+    }
+
+    // Update is called once per frame
+    void Update() {
+        Vector3 delta = (tower.transform.rotation.eulerAngles - towerRot.eulerAngles)*velocity;
+        transform.Rotate(new Vector3(0,delta.y,0));
+        towerRot = tower.transform.rotation;
+    }
+}
