@@ -33,6 +33,7 @@ public class AdsManager : BaseGameManager<AdsManager>, IStoreListener
     // Use this for initialization
     void Awake()
     {
+        InitializePurchasing();
     }
 
     public void TestAds()

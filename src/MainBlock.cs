@@ -246,7 +246,7 @@ public class MainBlock : MonoBehaviour {
                 {
                     goodG5.Play();
                 }
-                else if (generator.GetCurrentComboLevel() == 6)
+                else if (generator.GetCurrentComboLevel() == 5)
                 {
                     goodG6.Play();
                 }
@@ -361,6 +361,7 @@ public class MainBlock : MonoBehaviour {
             {
 				checkfield = true;
                 RefreshGeneration();
+                BaseSceneManager<SaveUtil>.Instance.SaveGame();
                 generator.Generate();
                 stoppedCounter = 0;
             }
