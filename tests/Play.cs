@@ -52,6 +52,8 @@ namespace Game.Tests
 
         public static T Find<T>() where T : UnityEngine.Object => UnityEngine.Object.FindObjectOfType<T>();
         public static GameObject Active(string name) => GameObject.Find(name);
+        public static Transform Child(Component parent, string name) => Child(parent.gameObject, name);
+        public static Transform Child(GameObject parent, string name) => parent.GetComponentsInChildren<Transform>(true).First(t => t.name == name);
         public static string Text(string name) => UnityEngine.Object.FindObjectsOfType<Text>().First(t => t.name == name).text;
         public static MainBlock Tower => Gameplay.Instance.tower;
         public static int Coins => SaveManager.GetInstance().GetCoins();

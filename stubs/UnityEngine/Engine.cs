@@ -305,8 +305,12 @@ namespace UnityEngine
                 }
             foreach (var b in behaviours.ToList()) if (b.Live) b.Tick();
             foreach (var co in coroutines.ToList()) if (coroutines.Contains(co) && co.endOfFrame) Step(co);
-            foreach (var o in destroyQueue.ToList()) Destroy(o, true);
-            destroyQueue.Clear();
+            while (destroyQueue.Count > 0)
+            {
+                var o = destroyQueue[0];
+                destroyQueue.RemoveAt(0);
+                Destroy(o, true);
+            }
             SceneManagement.SceneManager.LoadPending();
         }
 
