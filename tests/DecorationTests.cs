@@ -28,7 +28,7 @@ namespace Game.Tests
             Planet(2);
             Run("wait 1");
             var fog = RenderSettings.fogColor;
-            Assert.True(fog.r == 0.5f || fog.r == 0.2f);
+            Assert.Contains(new[] { 0.5f, 0.2f }, r => Mathf.Abs(r - fog.r) < 1e-4f);
             Assert.Equal(new[] { "Sand", "Stone" }, Find<TetrisGenerator>().materials.Select(m => m.name));
         }
 
