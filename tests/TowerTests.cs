@@ -101,6 +101,7 @@ namespace Game.Tests
             Start();
             Run("click Play", "wait 1.5");
             FullRow(0);
+            int span = Mathf.RoundToInt(Falling.GetComponentsInChildren<Cell>().Max(c => c.transform.localPosition.y) / 3.1f);
             for (int i = 0; i < 5; i++) Generator.IterateComboCounter();
             Said();
             Run("key DownArrow", "wait 1.5");
@@ -109,7 +110,7 @@ namespace Game.Tests
             Assert.DoesNotContain("[sound] goodSound", said);
             Assert.True(Score >= 9);
             Assert.True(Tower.GetComponentsInChildren<Cell>().Length < 9);
-            Assert.Equal(0, Tower.currentStackLevel);
+            Assert.Equal(span, Tower.currentStackLevel);
         }
 
         [Fact]
