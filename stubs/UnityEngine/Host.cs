@@ -53,7 +53,6 @@ namespace UnityEngine
         }
 
         public static bool QuitRequested => Application.quitRequested;
-        public static float Time => UnityEngine.Time.time;
 
         /// <summary>Runs one frame with the pointer at position, pressed or not, and a key down for this frame.</summary>
         public static void Frame(Vector2 pointer, bool pressed, KeyCode key = KeyCode.None)

@@ -110,8 +110,7 @@ namespace UnityEngine
     public class ParticleSystem : Component
     {
         internal float rate = 10;
-        public bool isPlaying { get; private set; }
-        public void Play() => isPlaying = true;
+        public void Play() { }
         public EmissionModule emission => new EmissionModule(this);
 
         public struct EmissionModule
@@ -133,7 +132,7 @@ namespace UnityEngine
         public virtual int height { get; set; }
     }
 
-    public enum TextureFormat { RGB24 = 3, RGBA32 = 4 }
+    public enum TextureFormat { RGB24 = 3 }
 
     public class Texture2D : Texture
     {
@@ -174,11 +173,10 @@ namespace UnityEngine
         public bool hdr;
         public float orthographicSize = 5;
         public RenderTexture targetTexture;
-        internal int renders;
 
         /// <summary>The enabled camera tagged MainCamera.</summary>
         public static Camera main => Object.FindObjectsOfType<Camera>().FirstOrDefault(c => c.isEnabled && c.tag == "MainCamera");
-        public void Render() => renders++;
+        public void Render() { }
     }
 
     public static class RenderSettings

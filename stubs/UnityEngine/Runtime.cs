@@ -14,7 +14,7 @@ namespace UnityEngine
         public static float time { get; internal set; }
     }
 
-    public enum KeyCode { None, Escape, LeftArrow, RightArrow, DownArrow, UpArrow, C }
+    public enum KeyCode { None, Escape, LeftArrow, RightArrow, DownArrow, C }
 
     public static class Input
     {
@@ -73,18 +73,16 @@ namespace UnityEngine
 
     public static class QualitySettings
     {
-        internal static int level;
-        public static void SetQualityLevel(int index) => level = index;
+        public static void SetQualityLevel(int index) { }
     }
 
     public enum AndroidActivityIndicatorStyle { DontShow = -1, Large = 0, InversedLarge = 1, Small = 2, InversedSmall = 3 }
 
     public static class Handheld
     {
-        internal static bool indicatorShown;
         public static void SetActivityIndicatorStyle(AndroidActivityIndicatorStyle style) { }
-        public static void StartActivityIndicator() => indicatorShown = true;
-        public static void StopActivityIndicator() => indicatorShown = false;
+        public static void StartActivityIndicator() { }
+        public static void StopActivityIndicator() { }
     }
 
     public static class Debug
