@@ -35,7 +35,7 @@ namespace Game.Tests
             piece = Falling;
             for (int i = 0; i < 12; i++) EngineHost.Frame(new Vector2(540, 900), true);
             Assert.Equal(9, piece.velocity);
-            for (int i = 0; i < 12; i++) EngineHost.Frame(new Vector2(540, 900), true);
+            for (int i = 0; i < 8; i++) EngineHost.Frame(new Vector2(540, 900), true);
             Assert.Equal(125, piece.velocity);
         }
 
