@@ -61,8 +61,7 @@ namespace UnityEngine
         public static Vector3 gravity => new Vector3(0, -9.81f, 0);
         static HashSet<(int, int)> contacts = new HashSet<(int, int)>();
 
-        static List<Collider> Colliders() => Engine.objects.Where(g => !g.destroyed && g.activeInHierarchy)
-            .SelectMany(g => g.components.OfType<Collider>()).Where(c => c.enabled).ToList();
+        static List<Collider> Colliders() => Object.FindObjectsOfType<Collider>().Where(c => c.enabled).ToList();
 
         static bool Overlap(Bounds a, Bounds b) =>
             a.min.x < b.max.x && b.min.x < a.max.x && a.min.y < b.max.y && b.min.y < a.max.y && a.min.z < b.max.z && b.min.z < a.max.z;
@@ -70,7 +69,7 @@ namespace UnityEngine
         /// <summary>Moves the rigidbodies, then sends OnTriggerEnter (new contact) or OnTriggerStay to both sides.</summary>
         internal static void Step()
         {
-            foreach (var body in Engine.objects.Where(g => !g.destroyed && g.activeInHierarchy).SelectMany(g => g.components.OfType<Rigidbody>()).ToList())
+            foreach (var body in Object.FindObjectsOfType<Rigidbody>())
                 body.Integrate(fixedStep);
             var cols = Colliders();
             var bounds = cols.Select(c => c.WorldBounds).ToArray();
