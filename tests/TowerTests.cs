@@ -121,7 +121,7 @@ namespace Game.Tests
             for (int i = 0; i < 40 && Active("TutorialBorder") == null; i++) Run("key DownArrow", "wait 0.5");
             Assert.NotNull(Active("TutorialBorder"));
             Assert.True(Gameplay.Instance.IsPaused());
-            Assert.InRange(Tower.currentStackLevel, 6, 9);
+            Assert.True(Tower.GetComponentsInChildren<Cell>().Max(c => c.transform.position.y) > 1.8f + 3.1f * (10 - 3.5f));
             Assert.True(Tower.camera.transform.localPosition.y > 58 + Tower.currentStackLevel);
             Run("wait 3.1");
             Assert.False(Gameplay.Instance.IsPaused());
