@@ -15,7 +15,7 @@ namespace Player
     {
         public static void Main()
         {
-            Start(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "cube-tower"));
+            Start(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), "cube-tower"));
             string line;
             while (!EngineHost.QuitRequested && (line = Console.ReadLine()) != null)
             {

@@ -149,7 +149,7 @@ namespace Game.Tests
         [Fact]
         public void SettingsRateLeaderboardShareStoreAndScreenshots()
         {
-            Start();
+            Start(tutorialsDone: false);
             Run("click Settings", "wait 0.5");
             Assert.NotNull(Active("SettingsPanel"));
             Press("Star");

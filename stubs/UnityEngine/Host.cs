@@ -10,7 +10,7 @@ namespace UnityEngine
 {
     public static class EngineHost
     {
-        /// <summary>Clears the world and starts afresh, saving preferences in dataPath.</summary>
+        /// <summary>Clears the world and starts afresh, saving preferences in dataPath, which exists from then on.</summary>
         public static void Reset(string dataPath)
         {
             Engine.Clear();
@@ -18,6 +18,7 @@ namespace UnityEngine
             SceneManager.Reset();
             Resources.assets.Clear();
             Application.persistentDataPath = dataPath;
+            System.IO.Directory.CreateDirectory(dataPath);
             Application.quitRequested = false;
             PlayerPrefs.Reload();
             AudioListener.volume = 1;

@@ -118,7 +118,6 @@ namespace UnityEngine
         static void Set(string key, string value)
         {
             Values[key] = value;
-            Directory.CreateDirectory(Application.persistentDataPath);
             System.IO.File.WriteAllLines(File, values.Select(p => Uri.EscapeDataString(p.Key) + "\t" + Uri.EscapeDataString(p.Value)));
         }
 
