@@ -56,14 +56,16 @@ namespace Game.Tests
         {
             var planet = Planet(5);
             var spline = Child(planet, "Spline").GetComponent<Spline>();
-            Transform rider = Child(planet, "Rider"), follower = Child(planet, "Follower"), glow = Child(planet, "Glow"), satellite = Child(planet, "Satellite");
-            Vector3 start = rider.position, satelliteStart = satellite.position;
+            Transform rider = Child(planet, "Rider"), follower = Child(planet, "Follower"), glow = Child(planet, "Glow"), satellite = Child(planet, "Satellite"), shark = Child(planet, "Shark");
+            Vector3 start = rider.position, satelliteStart = satellite.position, sharkStart = shark.position;
             Run("wait 1");
             Assert.Equal(spline.GetPositionOnSpline(Mathf.Repeat(rider.GetComponent<SplineAnimator>().passedTime, 1)), rider.position);
             Assert.True((follower.position - rider.position).magnitude < 0.5f);
             Assert.NotEqual(new Color(1, 0, 0).b, glow.GetComponent<Renderer>().material.color.b);
             Assert.NotEqual(satelliteStart, satellite.position);
             Assert.NotEqual(start, rider.position);
+            Assert.True((shark.position - sharkStart).magnitude > 10);
+            Assert.True((spline.GetPositionOnSpline(spline.GetClosestPointParam(shark.position, 8)) - shark.position).magnitude < 1);
         }
 
         [Fact]

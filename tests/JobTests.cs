@@ -105,8 +105,11 @@ namespace Game.Tests
             Assert.False(Gameplay.Instance.IsPaused());
             Assert.True(Tower.currentStackLevel <= 9);
             Assert.True(Tower.GetComponentsInChildren<Cell>().Length < cells);
+            Assert.Null(Active("GameOverPanel"));
             Run("wait 2");
             Assert.NotNull(Falling);
+            Run("click Pause");
+            Assert.True(Gameplay.Instance.IsPaused());
             Run("click Home", "wait 0.1");
             Assert.True(Gameplay.Instance.IsPaused());
         }
