@@ -252,10 +252,10 @@ public class Gameplay : BaseSceneManager<Gameplay> {
 		}
 		if (enoughForSkin) {
 			buySkin.GetComponent<Button>().interactable = true;
-			buySkin.GetComponentInChildren<Text>().text = skinPrice.ToString();
+			buySkin.GetComponentInChildren<Text>(true).text = skinPrice.ToString();
 		} else {
 			buySkin.GetComponent<Button>().interactable = false;
-			buySkin.GetComponentInChildren<Text>().text = BaseGameManager<SaveManager>.GetInstance().GetCoins().ToString()+"/"+skinPrice.ToString();
+			buySkin.GetComponentInChildren<Text>(true).text = BaseGameManager<SaveManager>.GetInstance().GetCoins().ToString()+"/"+skinPrice.ToString();
 		}
 
 		// No Ads button update

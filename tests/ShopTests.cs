@@ -86,6 +86,9 @@ namespace Game.Tests
             Restart();
             Assert.All(unlocked, n => Assert.True(Save.IsSettingUnlocked(n)));
             Assert.False(Save.IsSettingUnlocked(1) || Save.IsSettingUnlocked(21) || Save.IsSettingUnlocked(22));
+            Assert.DoesNotContain("Exception", Said());
+            Run("key Escape");
+            Assert.True(EngineHost.QuitRequested);
         }
 
         [Fact]
