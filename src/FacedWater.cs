@@ -39,7 +39,7 @@ public class FacedWater : MonoBehaviour
         float minY = 0f, maxY = 0f;
         if (!isStripped)
         {
-            for (i = 0; i < sourceIndices.Length - 2; i++)
+            for (i = 0; i < sourceIndices.Length; i++)
             {
                 newIndices[i] = i;
 
@@ -101,7 +101,7 @@ public class FacedWater : MonoBehaviour
             t += Time.deltaTime;
             if (!isStripped)
             {
-                for (i = 0; i < sourceIndices.Length - 2; i++)
+                for (i = 0; i < sourceIndices.Length; i++)
                 {
                     newIndices[i] = i;
 

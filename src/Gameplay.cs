@@ -249,6 +249,9 @@ public class Gameplay : BaseSceneManager<Gameplay> {
 		if (!enoughForSkin && BaseGameManager<SaveManager>.GetInstance().GetCoins() >= skinPrice) {
 			greenRedPlanet.Play("Base Layer.PlanetGreen",0,0);
 			enoughForSkin = true;
+		} else if (enoughForSkin && BaseGameManager<SaveManager>.GetInstance().GetCoins() < skinPrice) {
+			greenRedPlanet.Play("Base Layer.PlanetRed",0,0);
+			enoughForSkin = false;
 		}
 		if (enoughForSkin) {
 			buySkin.GetComponent<Button>().interactable = true;

@@ -13,8 +13,8 @@ public class Gear : MonoBehaviour {
 
     // Update is called once per frame
     void Update() {
-        Vector3 delta = (tower.transform.rotation.eulerAngles - towerRot.eulerAngles)*velocity;
-        transform.Rotate(new Vector3(0,delta.y,0));
+        float delta = Mathf.DeltaAngle(towerRot.eulerAngles.y, tower.transform.rotation.eulerAngles.y)*velocity;
+        transform.Rotate(new Vector3(0,delta,0));
         towerRot = tower.transform.rotation;
     }
 }

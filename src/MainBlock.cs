@@ -382,6 +382,8 @@ public class MainBlock : MonoBehaviour {
         if (Input.GetMouseButtonDown(0)) {
             downTouchPos = Input.mousePosition;
             downTouchTime = Time.time;
+            lastTouchPos = downTouchPos;
+            lastTouchTime = downTouchTime;
             swiped = false;
             tapped = false;
         }

@@ -197,7 +197,7 @@ public class SaveManager : BaseGameManager<SaveManager>
         }
         else
         {
-            rndSetting = settingsLocked[Random.Range(0, settingsLocked.Count - 1)];
+            rndSetting = settingsLocked[Random.Range(0, settingsLocked.Count)];
         }
 
 

@@ -32,6 +32,10 @@ public class SwipeSetting : MonoBehaviour
 
             downTouchTime = Time.time;
 
+            lastTouchPos = downTouchPos;
+
+            lastTouchTime = downTouchTime;
+
             swiped = false;
 
             tapped = false;

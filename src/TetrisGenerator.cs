@@ -155,7 +155,7 @@ public class TetrisGenerator : MonoBehaviour
 
         var lowestItems = GetLowestItems();
 
-        var lowestItem = lowestItems[Random.Range(0, lowestItems.Count - 1)];
+        var lowestItem = lowestItems[Random.Range(0, lowestItems.Count)];
 
         result.Add(lowestItem);
 
@@ -169,7 +169,7 @@ public class TetrisGenerator : MonoBehaviour
 
             if (lowestNeighbours.Count > 0)
             {
-                var item = lowestNeighbours[Random.Range(0, lowestNeighbours.Count - 1)];
+                var item = lowestNeighbours[Random.Range(0, lowestNeighbours.Count)];
 
                 result.Add(item);
 

@@ -30,6 +30,10 @@ public class TutorialTouchDetector : MonoBehaviour
 
             downTouchTime = Time.time;
 
+            lastTouchPos = downTouchPos;
+
+            lastTouchTime = downTouchTime;
+
             swiped = false;
 
             tapped = false;

@@ -20,6 +20,9 @@ namespace Game.Tests
             var gear = Child(Planet(0).transform, "Gear");
             Run("click Play", "wait 1.5", "key LeftArrow", "wait 0.5");
             Assert.Equal(90, gear.localRotation.eulerAngles.y, 1);
+            gear.GetComponent<Gear>().velocity = 0.5f;
+            Run("key RightArrow", "wait 0.5", "key RightArrow", "wait 0.5");
+            Assert.Equal(0, Mathf.DeltaAngle(0, gear.localRotation.eulerAngles.y), 1);
         }
 
         [Fact]
@@ -47,6 +50,7 @@ namespace Game.Tests
         {
             var mesh = Child(Planet(4).transform, "Water").GetComponent<MeshFilter>().mesh;
             var before = mesh.vertices.Select(v => v.y).ToArray();
+            Assert.Equal(Enumerable.Range(0, mesh.triangles.Length), mesh.triangles);
             Run("wait 0.5");
             Assert.NotEqual(before, mesh.vertices.Select(v => v.y).ToArray());
         }

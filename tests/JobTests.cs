@@ -139,7 +139,9 @@ namespace Game.Tests
             Run("click NextPlanet", "wait 1");
             Assert.NotNull(Active("Planet1(Clone)"));
             Assert.NotNull(Active("FBSkin"));
-            Run("click BuySkin", "wait 1.2");
+            Run("click BuySkin", "wait 0.1");
+            Assert.False(Active("BuySkin").GetComponent<Button>().interactable);
+            Run("wait 1.1");
             Assert.Equal(50, Coins);
             Assert.True(SaveManager.GetInstance().IsSettingUnlocked(17));
             Run("wait 1.2");

@@ -40,6 +40,9 @@ namespace Game.Tests
                     Assert.True(piece.Count == 1 || piece.Any(o => Mathf.Abs(o.x - c.x) + Mathf.Abs(o.y - c.y) + Mathf.Abs(o.z - c.z) == 1), "not a face neighbour");
                 }
             }
+            var pieces = Enumerable.Range(0, 300).Select(_ => Generator.GetTertisItem(new List<Vector3>())).ToList();
+            Assert.Contains(pieces, p => p[0].Equals(new XYZ(2, 2, 0)));
+            Assert.Contains(pieces, p => p[1].Equals(new XYZ(p[0].x + 1, p[0].y, 0)));
         }
 
         [Fact]
