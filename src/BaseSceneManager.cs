@@ -13,7 +13,7 @@ public class BaseSceneManager<T> : MonoBehaviour where T : BaseSceneManager<T>
             {
                 // The search is repeated whenever the cached instance is gone. Returns null if the
                 // scene has none.
-                s_instance = FindObjectOfType<T>() as T;
+                s_instance = FindObjectOfType<T>();
             }
             return s_instance;
         }

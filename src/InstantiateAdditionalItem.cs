@@ -9,7 +9,7 @@ public class InstantiateAdditionalItem : MonoBehaviour
 
     private void Start()
     {
-	    instance = (GameObject)Instantiate(prefab, new Vector3(0, 0, 0), Quaternion.identity);
+	    instance = Instantiate(prefab, new Vector3(0, 0, 0), Quaternion.identity);
 
     }
 

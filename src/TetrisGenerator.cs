@@ -344,8 +344,8 @@ public class TetrisGenerator : MonoBehaviour
 
         foreach (var element in item)
         {
-            centerX += (float)(element.x - 1);
-            centerY += (float)(element.y - 1);
+            centerX += element.x - 1;
+            centerY += element.y - 1;
         }
 
         if (centerX < 0)
