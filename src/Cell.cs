@@ -18,7 +18,6 @@ public class Cell : MonoBehaviour {
         if (other.gameObject.layer == baseLayer) {
             if (other.gameObject.GetComponentInParent<MainBlock>() && other.gameObject.GetComponentInParent<MainBlock>().parentBlock != null) {
                 MainBlock mainBlock = other.gameObject.GetComponentInParent<MainBlock>();
-                GameObject parentBlock = mainBlock.parentBlock;
                 if (mainBlock.swipeCoroutine == null)
                 {
                     dropPS.Play();

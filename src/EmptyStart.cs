@@ -50,9 +50,9 @@ public class EmptyStart : MonoBehaviour
                 break;
         }
 
-        AdsManager manager = BaseGameManager<AdsManager>.GetInstance();
-        ScoreManager scorer = BaseGameManager<ScoreManager>.GetInstance();
-        SaveManager saver = BaseGameManager<SaveManager>.GetInstance();
+        BaseGameManager<AdsManager>.GetInstance();
+        BaseGameManager<ScoreManager>.GetInstance();
+        BaseGameManager<SaveManager>.GetInstance();
 
         QualitySettings.SetQualityLevel(0);
         if (SystemInfo.systemMemorySize >= 4000)

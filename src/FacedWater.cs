@@ -35,8 +35,8 @@ public class FacedWater : MonoBehaviour
         newVertices = new List<Vector3>();
         newUVs = new List<Vector2>();
 
-        float minX = 0f, maxX = 0f;
-        float minY = 0f, maxY = 0f;
+        float minX = 0f;
+        float minY = 0f;
         if (!isStripped)
         {
             for (i = 0; i < sourceIndices.Length; i++)

@@ -545,8 +545,7 @@ public class MainBlock : MonoBehaviour {
     }
 
     private Vector3 GetRelativePosition(Vector3 position) {
-        Vector3 pos = new Vector3(Vector3.Dot(position, transform.right), Vector3.Dot(position, transform.up), Vector3.Dot(position, transform.forward));
-        return pos;
+        return new Vector3(Vector3.Dot(position, transform.right), Vector3.Dot(position, transform.up), Vector3.Dot(position, transform.forward));
     }
 
 

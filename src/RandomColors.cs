@@ -65,8 +65,7 @@ public class RandomColors : MonoBehaviour
         while (t < time)
         {
             t += Time.deltaTime;
-            Color tmp = Color.Lerp(lerping, toColor, Mathf.Clamp01(t / time));
-            BackGroundMat.SetColor("_ColorMain", tmp);
+            BackGroundMat.SetColor("_ColorMain", Color.Lerp(lerping, toColor, Mathf.Clamp01(t / time)));
             RenderSettings.fogColor = Color.Lerp(lerping2, fogColor[i], Mathf.Clamp01(t / time));
             yield return 0;
         }

@@ -36,8 +36,8 @@ public class SaveUtil : BaseSceneManager<SaveUtil>
         mb.RefreshCells();
         mb.checkfield = true;
         mb.RefreshGeneration();
-        FindObjectOfType<TetrisGenerator>().tower = obj.GetComponent<MainBlock>();
-        Gameplay.Instance.tower = obj.GetComponent<MainBlock>();
+        FindObjectOfType<TetrisGenerator>().tower = mb;
+        Gameplay.Instance.tower = mb;
         MainPlato = mb.gameObject;
     }
 }
