@@ -3,17 +3,17 @@ using UnityStandardAssets.ImageEffects;
 
 public class ActivatePostProcess : MonoBehaviour {
 
-    bool enabled;
+    bool effectsEnabled;
 
     void Awake()
     {
         // HDR and bloom are turned on only when the device reports at least 4000 MB of memory.
         if (SystemInfo.systemMemorySize >= 4000)
         {
-            enabled = true;
+            effectsEnabled = true;
         }
-        Camera.main.hdr = enabled;
-        Camera.main.GetComponent<BloomOptimized>().enabled = enabled;
+        Camera.main.hdr = effectsEnabled;
+        Camera.main.GetComponent<BloomOptimized>().enabled = effectsEnabled;
     }
 
     void OnDestroy()

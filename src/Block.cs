@@ -95,7 +95,7 @@ public class Block : MonoBehaviour {
                         if (!isKinematic)
                         {
                             bool added = false;
-                            GameObject stack2 = gameObject;
+                            GameObject supportCell = gameObject;
                             foreach (Cell cell in mainBlock.Cells)
                             {
                                 Vector3 cellPos2 = cell.transform.position;
@@ -103,13 +103,13 @@ public class Block : MonoBehaviour {
                                 {
                                     Vector3 v = cellPos2 - cellPos1;
                                     // Any other cell within 3 units and lower counts as support.
-                                    // The last match found becomes stack2.
+                                    // The last match found becomes supportCell.
                                     if (v.magnitude < 3.0f)
                                     {
                                         if (cellPos1.y > cellPos2.y)
                                         {
                                             added = true;
-                                            stack2 = cell.gameObject;
+                                            supportCell = cell.gameObject;
                                         }
                                     }
                                     // The gap tolerance widens by one row over NumSteps. The block
@@ -130,7 +130,7 @@ public class Block : MonoBehaviour {
                             {
                                 // Feeds the support cell's collider through the trigger landing
                                 // path without waiting for physics.
-                                Collider other = stack2.GetComponent<BoxCollider>();
+                                Collider other = supportCell.GetComponent<BoxCollider>();
                                 OnTriggerEnterCustom(other);
                                 stopUpdate = true;
                                 break;

@@ -191,7 +191,7 @@ public class Gameplay : BaseSceneManager<Gameplay> {
 				lockedSign.SetActive(false);
 				tapToSelect.SetActive(!cameraHolderEvents.IsChangingSetting() && !swipeTutorial.gameObject.activeInHierarchy);
 				unlockPremiumSkin.SetActive(false);
-			} else if (settingNumber == 1) {
+			} else if (settingNumber == SaveManager.facebookSkin) {
 				unlockSettingFB.SetActive(!cameraHolderEvents.IsChangingSetting());
 				lockedSign.SetActive(false);
 				tapToSelect.SetActive(false);

@@ -477,10 +477,10 @@ public class MainBlock : MonoBehaviour {
             if (waitForOneFrame == 2)
             {
                 waitForOneFrame = 0;
-                int swipeDIrection = swipeStack[0];
+                int swipeDirection = swipeStack[0];
                 swipeStack.RemoveAt(0);
 
-                if (swipeDIrection < 0)
+                if (swipeDirection < 0)
                 {
                     swipeCoroutine = StartCoroutine(MoveRight());
                 }

@@ -59,14 +59,14 @@ public class RandomColors : MonoBehaviour
     }
     IEnumerator BGColorLerp(Color toColor, float time, int i)
     {
-        Color lerping = BackGroundMat.GetColor("_ColorMain");
-        Color lerping2 = RenderSettings.fogColor;
+        Color fromColor = BackGroundMat.GetColor("_ColorMain");
+        Color fromFogColor = RenderSettings.fogColor;
         float t = 0;
         while (t < time)
         {
             t += Time.deltaTime;
-            BackGroundMat.SetColor("_ColorMain", Color.Lerp(lerping, toColor, Mathf.Clamp01(t / time)));
-            RenderSettings.fogColor = Color.Lerp(lerping2, fogColor[i], Mathf.Clamp01(t / time));
+            BackGroundMat.SetColor("_ColorMain", Color.Lerp(fromColor, toColor, Mathf.Clamp01(t / time)));
+            RenderSettings.fogColor = Color.Lerp(fromFogColor, fogColor[i], Mathf.Clamp01(t / time));
             yield return 0;
         }
 

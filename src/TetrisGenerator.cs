@@ -85,7 +85,7 @@ public class TetrisGenerator : MonoBehaviour
     {
         var main = GameObject.Instantiate(block, transform.position, transform.rotation);
 
-        var tetrisItem = GetTertisItem(tower.GetCubePositions());
+        var tetrisItem = GetTetrisItem(tower.GetCubePositions());
 
         var material = materials[Random.Range(0, materials.Count)];
 
@@ -145,7 +145,7 @@ public class TetrisGenerator : MonoBehaviour
 	/// Grows a piece from a lowest free cell. itemLength runs from itemMinLength to itemMaxLength
 	/// inclusive, and the piece ends shorter if no neighbour qualifies.
 	/// </summary>
-	public List<XYZ> GetTertisItem(List<Vector3> tower)
+	public List<XYZ> GetTetrisItem(List<Vector3> tower)
     {
         RegenerateSource(tower);
 

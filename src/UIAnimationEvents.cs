@@ -95,7 +95,7 @@ public class UIAnimationEvents : MonoBehaviour
 
     #endregion
 
-    #region Settings
+    #region SettingUnlocked
 
     public void SettingUnlocked()
     {
@@ -123,7 +123,7 @@ public class UIAnimationEvents : MonoBehaviour
 
     #endregion
 
-    #region VIDEO_PREIZE
+    #region VideoPrize
 
     public void VideoPrize()
     {

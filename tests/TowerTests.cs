@@ -29,7 +29,7 @@ namespace Game.Tests
             var heights = new[,] { { 2, 0, 1 }, { 0, 3, 0 }, { 1, 1, 0 } };
             for (int run = 0; run < 200; run++)
             {
-                var piece = Generator.GetTertisItem(Columns(heights));
+                var piece = Generator.GetTetrisItem(Columns(heights));
                 Assert.InRange(piece.Count, 1, 4);
                 Assert.Equal(piece.Count, piece.Distinct().Count());
                 Assert.Contains(piece, c => c.z == heights[c.x, c.y]);
@@ -40,7 +40,7 @@ namespace Game.Tests
                     Assert.True(piece.Count == 1 || piece.Any(o => Mathf.Abs(o.x - c.x) + Mathf.Abs(o.y - c.y) + Mathf.Abs(o.z - c.z) == 1), "not a face neighbour");
                 }
             }
-            var pieces = Enumerable.Range(0, 300).Select(_ => Generator.GetTertisItem(new List<Vector3>())).ToList();
+            var pieces = Enumerable.Range(0, 300).Select(_ => Generator.GetTetrisItem(new List<Vector3>())).ToList();
             Assert.Contains(pieces, p => p[0].Equals(new XYZ(2, 2, 0)));
             Assert.Contains(pieces, p => p[1].Equals(new XYZ(p[0].x + 1, p[0].y, 0)));
         }
