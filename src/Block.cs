@@ -56,10 +56,8 @@ public class Block : MonoBehaviour {
             mainBlock.BlocksToRemove.Add(this);
         }
 
-        //For a smooth mood, each block moves 15 times a seconds:
-        int speed = 15;
         // Six substeps per second, or 15 on devices reporting at least 4000 MB.
-        speed = 6;
+        int speed = 6;
         if (SystemInfo.systemMemorySize >= 4000)
         {
             speed = 15;
@@ -266,8 +264,7 @@ public class Block : MonoBehaviour {
                 else
                 {
                     isKinematic = true;
-                    int baseLayer = LayerMask.NameToLayer("Base");
-                    SetLayerRecursively(gameObject, baseLayer);
+                    SetLayerRecursively(gameObject, layer);
 
                     // Scored once per block, by the number of Cell children at landing.
                     if (!ScoreEarned)
@@ -310,7 +307,6 @@ public class Block : MonoBehaviour {
                     isKinematic = true;
                     // On landing, velocity goes back to the generator's fall speed.
                     velocity = this.mainBlock.generator.GetFallSpeed();
-                    int baseLayer = LayerMask.NameToLayer("Base");
 
                     if (!ScoreEarned)
                     {
@@ -318,7 +314,7 @@ public class Block : MonoBehaviour {
                         ScoreEarned = true;
                     }
 
-                    SetLayerRecursively(gameObject, baseLayer);
+                    SetLayerRecursively(gameObject, layer);
                     transform.parent = mainBlockPB.transform;
 
                     parentBlock = mainBlockPB;
@@ -350,8 +346,7 @@ public class Block : MonoBehaviour {
                 if (mainBlock.swipeCoroutine == null)
                 {
                     isKinematic = true;
-                    int baseLayer = LayerMask.NameToLayer("Base");
-                    SetLayerRecursively(gameObject, baseLayer);
+                    SetLayerRecursively(gameObject, layer);
 
                     transform.parent = mainBlockPB.transform;
                     parentBlock = mainBlockPB;

@@ -282,7 +282,7 @@ public class MainBlock : MonoBehaviour {
                         }
                     }
 
-                    if (cellsBotList.Count > 0 && cellsTopList.Count > 0 && cellsTopList.Count > 0)
+                    if (cellsBotList.Count > 0 && cellsTopList.Count > 0)
                     {
                         var newBlock = Instantiate(this.block, block.transform.position, block.transform.rotation);
                         newBlock.GetComponent<Block>().ScoreEarned = true;
